@@ -11,7 +11,7 @@ namespace PlayerStarter
         [DllImport("Kernel32.dll")]
         private static extern IntPtr OpenFileMapping(uint dwDesiredAccess, int bInheritHandle, String lpName);
         [DllImport("Kernel32.dll")]
-        private static extern IntPtr MapViewOfFile(IntPtr hFileMappingObject, uint dwDesiredAccess, uint dwFileOffsetHight, uint dwFileOffsetLow, uint dwNumberOfBytesToMap);
+        private static extern IntPtr MapViewOfFile(IntPtr hFileMappingObject, uint dwDesiredAccess, uint dwFileOffsetHigh, uint dwFileOffsetLow, uint dwNumberOfBytesToMap);
         private const int FILE_MAP_ALL_ACCESS = 0x0002;
         private const int FILE_MAP_WRITE = 0x0002;
         static void Main(string[] args)

@@ -62,15 +62,15 @@ namespace PlayerStarter
         {
             try
             {
-                Semaphore mutex = Semaphore.OpenExisting("WriteMap");
-                Semaphore mutex2 = Semaphore.OpenExisting("ReadMap");
+                Semaphore writeMap = Semaphore.OpenExisting("WriteMap");
+                Semaphore readMap = Semaphore.OpenExisting("ReadMap");
                 IntPtr pointer = MapViewOfFile(OpenFileMapping(FILE_MAP_ALL_ACCESS, 0, "shareMemory"), FILE_MAP_WRITE, 0, 0, 0);
                 // Waiting on "WriteMap" first keeps a code the player has not yet read from being
                 // overwritten; releasing "ReadMap" afterwards tells the player a new code is
                 // ready.
-                mutex.WaitOne();
+                writeMap.WaitOne();
                 Copy(data, pointer);
-                mutex2.Release();
+                readMap.Release();
             }
             catch(Exception e)
             {

@@ -93,9 +93,9 @@ namespace PlayerStarter
         static void WriteLog(string msg)
         {
             // Appends to log.txt in the current working directory.
-            StreamWriter sr = new StreamWriter("log.txt", true, Encoding.UTF8);
-            sr.WriteLine(msg);
-            sr.Close();
+            StreamWriter writer = new StreamWriter("log.txt", true, Encoding.UTF8);
+            writer.WriteLine(msg);
+            writer.Close();
         }
     }
 }
